@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Shows the health value sent by MovementTest.Damage through a broadcast.
+/// </summary>
+public class UI : MonoBehaviour {
+    private Text health;
+	// Use this for initialization
+	void Start () {
+	
+	}
+    public void SetHealth(int healthIn)
+    {
+        // Concatenating with an empty string turns the int into text.
+        health.text = string.Empty + healthIn;
+    }
+	// Update is called once per frame
+	void Update () {
+	    
+	}
+}
