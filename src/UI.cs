@@ -8,7 +8,7 @@ public class UI : MonoBehaviour {
     private Text health;
 	// Use this for initialization
 	void Start () {
-	
+		health = GetComponent<Text>();
 	}
     public void SetHealth(int healthIn)
     {

@@ -179,6 +179,7 @@ public class WizardsDesk : MonoBehaviour {
 	public void RemoveComponent(int compNo){
 		ActiveIngredients[compNo] -=1;
 		ingredients[compNo] += 1;
+		buttons[0].SetActive(getSpell() > 0);
 	}
 	public void CreateSpell()
 	{
