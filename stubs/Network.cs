@@ -52,11 +52,11 @@ namespace UnityEngine
 				return NetworkConnectionError.CreateSocketOrThreadFailure;
 			}
 			isServer = true;
-			Accept(listener);
+			Task.Run(() => Accept(listener));
 			return NetworkConnectionError.NoError;
 		}
 
-		static async void Accept(TcpListener from)
+		static async Task Accept(TcpListener from)
 		{
 			try
 			{
