@@ -166,7 +166,8 @@ public static class Scenes
 		GameObject overview = Make("Overview Camera", 0, 40, -30, tag: "MainCamera");
 		overview.transform.rotation = Quaternion.Euler(50, 0, 0);
 		overview.AddComponent<Camera>();
-		overview.AddComponent<Selecter>().skin = skin;
+		// Takes the wizards' Pause messages until a wizard brings its own camera; selects nothing.
+		overview.AddComponent<Selecter>().enabled = false;
 
 		// Stand-ins for the opponent's units, which the network would bring.
 		GameObject enemy = (GameObject)UnityEngine.Object.Instantiate(red, new Vector3(0, 1, 0), Quaternion.Euler(0, 180, 0));

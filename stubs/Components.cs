@@ -86,7 +86,14 @@ namespace UnityEngine
 				if (way.magnitude < 1e-4f)
 					continue;
 				agent.transform.rotation = Quaternion.LookRotation(way);
+				// Agents keep out of each other, as Unity's avoidance does: a step into another
+				// agent's box is not taken.
+				Collider body = agent.GetComponent<Collider>();
+				Collider[] others = Engine.Live<Collider>().Where(o => o.gameObject != agent.gameObject && o.GetComponent<NavMeshAgent>() != null).ToArray();
+				Collider[] touching = others.Where(o => body != null && body.Overlaps(o)).ToArray();
 				agent.transform.position = way.magnitude <= step ? p + way : p + way.normalized * step;
+				if (others.Any(o => body != null && body.Overlaps(o) && !touching.Contains(o)))
+					agent.transform.position = p;
 			}
 		}
 	}

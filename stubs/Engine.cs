@@ -49,7 +49,7 @@ namespace UnityEngine
 			Input.Clear();
 		}
 
-		/// <summary>One frame: network messages, Start, Update, movement and contacts, coroutines,
+		/// <summary>One frame: network messages, Start, Update, contacts and movement, coroutines,
 		/// OnGUI, then the due Destroys and a level load.</summary>
 		public static void Step()
 		{
@@ -63,8 +63,8 @@ namespace UnityEngine
 			}
 			foreach (MonoBehaviour s in scripts.Where(s => s.enabled && s.gameObject != null))
 				Call(s, "Update", null);
-			Physics.Move();
 			Contacts();
+			Physics.Move();
 			foreach (Routine r in routines.ToList())
 			{
 				if (r.owner == null)

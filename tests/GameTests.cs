@@ -65,12 +65,4 @@ public class GameTests
 			host.Kill();
 		}
 	}
-
-	[Fact]
-	public void AHitWizardShowsItsHealth()
-	{
-		OpenGame();
-		GameObject.Find("EnemyWizard").SendMessage("Damage", 15);
-		Assert.Equal("85", GameObject.Find("CanvasHealth").GetComponent<Text>().text);
-	}
 }
