@@ -218,7 +218,8 @@ public class BattleTests
 		Assert.Equal(100, wizard.health);
 		Cast(3, Ground);
 		Assert.Equal(10, agent.speed);
-		Program.Run("wait 3");
+		Program.Run("wait 5.1");
+		Assert.Equal(5, agent.speed);
 		wizard.SendMessage("SlowDown", 5);
 		Program.Run("wait 1.5");
 		wizard.SendMessage("SlowDown", 5);
