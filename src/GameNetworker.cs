@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Networking;
 using System.Collections;
 
 public class GameNetworker : MonoBehaviour {
@@ -28,16 +27,16 @@ public class GameNetworker : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Both calls need a NetworkManager on this same object.
+	/// Both calls use the legacy network on port 2000, as the spells and units do.
 	/// </summary>
 	public void HostServer() 
 	{
-		GetComponent<NetworkManager>().StartHost();
+		Network.InitializeServer(4, 2000, false);
 	}
 	
 	public void JoinServer()
 	{
-		GetComponent<NetworkManager>().StartClient(); 
+		Network.Connect(hostIP, 2000); 
 		Debug.Log("Give me a sec mate");
 	}
 	

@@ -95,7 +95,7 @@ public class Golem : MonoBehaviour {
         {
             agent.speed = 5;
             slow = false;
-            Destroy(ice);
+            Network.Destroy(ice);
         }
         if (isSelected)
         {

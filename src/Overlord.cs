@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Networking;
 
 /// <summary>
 /// Holds both sides' health and survives scene loads so the match state carries over.
@@ -32,12 +31,12 @@ public class Overlord : MonoBehaviour {
 
 	public void HostServer() 
 	{
-		GetComponent<NetworkManager>().StartHost();
+		Network.InitializeServer(4, 2000, false);
 	}
 	
 	public void JoinServer()
 	{
-		GetComponent<NetworkManager>().StartClient();
+		Network.Connect(hostIP, 2000);
 		Debug.Log("Give me a sec mate");
 	}
 	

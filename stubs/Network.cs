@@ -1,5 +1,6 @@
 // A plain stand-in for Unity's network layer, not Unity itself: peers talk over TCP on the loopback
-// address only, RPCs carry int and byte[] arguments, and Network.Instantiate copies here only.
+// address only, RPCs carry int and byte[] arguments, and Network.Instantiate and Network.Destroy
+// act here only.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -109,6 +110,8 @@ namespace UnityEngine
 		public static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group) =>
 			Object.Instantiate(prefab, position, rotation);
 
+		public static void Destroy(GameObject gameObject) => Object.Destroy(gameObject);
+
 		static Peer Open(TcpClient client)
 		{
 			Peer peer = new Peer { client = client, writer = new BinaryWriter(client.GetStream()) };
@@ -210,17 +213,5 @@ namespace UnityEngine
 	{
 		public int viewID;
 		public void RPC(string name, RPCMode mode, params object[] args) => Network.Send(this, name, mode, args);
-	}
-}
-
-namespace UnityEngine.Networking
-{
-	/// <summary>Hosts and joins through the same loopback server and client, on a port of its own.</summary>
-	public class NetworkManager : MonoBehaviour
-	{
-		public int networkPort = 7777;
-		public string networkAddress = "localhost";
-		public void StartHost() => Network.InitializeServer(4, networkPort, false);
-		public void StartClient() => Network.Connect(networkAddress, networkPort);
 	}
 }
