@@ -53,6 +53,8 @@ public static class Program
 		Buttons.Clear();
 		Scenes.Register(args.Length > 1 && args[1] == "red");
 		Engine.LoadScene(args[0] == "game" ? "Game" : "Join");
+		// As in Unity, the scripts' Start runs in a first frame, before any input.
+		Engine.Step();
 	}
 
 	/// <summary>Runs one command to its end, a frame for each of its steps.</summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Steers toward target each frame and deals 15 damage once within 1 unit. Target must be set
-/// before the first Update.
+/// before the first Update; the missile goes away once the target is gone.
 /// </summary>
 public class FollowMissile : MonoBehaviour {
     private NavMeshAgent agent;
@@ -15,6 +15,11 @@ public class FollowMissile : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+        if (target == null)
+        {
+            Destroy(gameObject);
+            return;
+        }
         agent.destination = target.transform.position;
         if (Vector3.Distance(transform.position, target.position) < 1)
         {

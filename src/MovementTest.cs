@@ -93,6 +93,7 @@ public class MovementTest : MonoBehaviour {
         if (!slow)
         {
             agent.speed = 5;
+            hasted = false;
         }
         if (invisible)
         {
@@ -120,13 +121,14 @@ public class MovementTest : MonoBehaviour {
             else
             {
                 casting = false;
+                currentSpell = 0;
             }
         }
         else
         {
             isSelected = true;
         } 
-        selector.SetActive(selected);
+        selector.SetActive(isSelected);
     }
     public void Damage(int damage)
     {
@@ -158,7 +160,7 @@ public class MovementTest : MonoBehaviour {
         {
             agent.speed = 5;
             slow = false;
-            Destroy(ice);
+            Network.Destroy(ice);
         }
         // While hasted the fire cooldown drains twice as fast; for example, 1 second of cooldown
         // lasts 0.5 seconds.
@@ -181,7 +183,10 @@ public class MovementTest : MonoBehaviour {
         else if (hasted)
         {
             hasted = false;
-            agent.speed = 5;
+            if (!slow)
+            {
+                agent.speed = 5;
+            }
         }
         if (invisCoolDown > 0)//invisible runs out and you are revealed
         {
@@ -235,7 +240,7 @@ public class MovementTest : MonoBehaviour {
                     }
                     // The marker at the click point lives 0.5 seconds; the earlier marker is
                     // destroyed first in case it still exists.
-                    target = Network.Instantiate(pointDis, hit.point, Quaternion.identity, 0) as GameObject;
+                    target = Instantiate(pointDis, hit.point, Quaternion.identity) as GameObject;
                     Destroy(target, .5f);
                 }
             }
@@ -341,6 +346,7 @@ public class MovementTest : MonoBehaviour {
                             {
                                 health = 100;
                             }
+                            GameObject.Find("CanvasHealth").BroadcastMessage("SetHealth", health);
                         }
                     }
                     if (currentSpell >= 2 && theSpells[currentSpell - 2] == 7)//aura spell of cold

@@ -75,6 +75,7 @@ public class Selecter : MonoBehaviour {
         {
             dragging = false;
             box = new Rect();
+            counter = 0;
         }
 	}
     public void Deactivate()

@@ -5,9 +5,12 @@ using UnityEngine;
 /// </summary>
 public class TableNetworker : MonoBehaviour {
 	public string hostIP;
+	GameObject unit;
 	// Use this for initialization
 	void Start () {
 		hostIP = Network.player.ipAddress;
+		// Kept at start, since a tag lookup finds active objects only and the object is hidden later.
+		unit = GameObject.FindGameObjectWithTag("Unit");
 		DontDestroyOnLoad(this.gameObject);
 	}
 	
@@ -30,7 +33,7 @@ public class TableNetworker : MonoBehaviour {
 	void OnFailedToConnect(NetworkConnectionError error)
 	{
 		// Brings back the object tagged Unit when the connection fails.
-		GameObject.FindGameObjectWithTag("Unit").SetActive(true);
+		unit.SetActive(true);
 	}
 	public void SendSpells(byte[] spells){
 		// The copy is sent, not the desk's own array.

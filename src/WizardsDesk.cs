@@ -166,8 +166,8 @@ public class WizardsDesk : MonoBehaviour {
 	public void AddComponent(int compNo){
 		ActiveIngredients[compNo] +=1;
 		ingredients[compNo] -= 1;
-		// The craft button only shows while the mix forms a spell.
-		if(getSpell() > 0)
+		// The craft button only shows while the mix forms a spell and a slot is free.
+		if(getSpell() > 0 && currentSpell < 5)
 		{
 			buttons[0].SetActive(true);
 		}
@@ -179,13 +179,12 @@ public class WizardsDesk : MonoBehaviour {
 	public void RemoveComponent(int compNo){
 		ActiveIngredients[compNo] -=1;
 		ingredients[compNo] += 1;
-		buttons[0].SetActive(getSpell() > 0);
+		buttons[0].SetActive(getSpell() > 0 && currentSpell < 5);
 	}
 	public void CreateSpell()
 	{
 		spell[currentSpell] = (byte)getSpell ();
-		// Spell numbers run 2..11 and map to spellimg 0..9. Slot indexes go past 4 if this is
-		// called again after five spells.
+		// Spell numbers run 2..11 and map to spellimg 0..9.
 		spellslot[currentSpell].GetComponent<Image>().sprite = spellimg[spell[currentSpell]-2];
 		// Clear removes only tokens in the cauldron, so tokens at their pots stay.
 		GameObject[] temp = GameObject.FindGameObjectsWithTag("Component");

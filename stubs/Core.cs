@@ -24,6 +24,11 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object target) => ((target as GameObject) ?? ((Component)target).gameObject).keep = true;
 	}
 
+	public class MissingReferenceException : System.Exception
+	{
+		public MissingReferenceException(string message) : base(message) { }
+	}
+
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public sealed class GameObject : Object
@@ -60,8 +65,9 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
 			Engine.Send(Engine.Tree(this), methodName, value, options);
 
-		public static GameObject Find(string name) => Engine.Objects.FirstOrDefault(o => o.name == name);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Objects.Where(o => o.tag == tag).ToArray();
+		// As in Unity, the searches find active objects only.
+		public static GameObject Find(string name) => Engine.Objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
+		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Objects.Where(o => o.tag == tag && o.activeInHierarchy).ToArray();
 		public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 	}
 
@@ -113,7 +119,8 @@ namespace UnityEngine
 		}
 		public Vector3 position
 		{
-			get => parentTransform == null ? localPosition : parentTransform.position + parentTransform.rotation * localPosition;
+			get => destroyed ? throw new MissingReferenceException("The Transform of " + attachedTo.name + " has been destroyed")
+				: parentTransform == null ? localPosition : parentTransform.position + parentTransform.rotation * localPosition;
 			set => localPosition = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * (value - parentTransform.position);
 		}
 		public Quaternion rotation

@@ -31,6 +31,8 @@ public class BattleTests
 	public void SelectingByClickAndBoxButNotWhileASpellIsArmed()
 	{
 		MovementTest wizard = Spawn(2, 3, 4, 5, 6);
+		for (int i = 0; i < 4; i++)
+			Program.Run("click BlueWizard(Clone)");
 		Assert.True(wizard.isSelected && wizard.selector.activeInHierarchy);
 		Program.Run("click " + Ground);
 		Assert.False(wizard.isSelected || wizard.selector.activeInHierarchy);
@@ -38,6 +40,11 @@ public class BattleTests
 		Assert.True(wizard.isSelected);
 		Cast(1, Ground);
 		Assert.True(wizard.isSelected);
+		Program.Run("key 2");
+		wizard.BroadcastMessage("Select", false);
+		Program.Run("wait 0.1");
+		Assert.True(wizard.isSelected && wizard.selector.activeInHierarchy);
+		Assert.Equal(0, wizard.currentSpell);
 	}
 
 	[Fact]
@@ -206,12 +213,15 @@ public class BattleTests
 		Assert.Equal(0, wizard.currentSpell);
 		Cast(3, "EnemyWizard");
 		Assert.Equal(1, Count("MagicMissile(Clone)"));
+		Find<MovementTest>("EnemyWizard").SendMessage("Damage", 100);
+		Program.Run("wait 0.1");
+		Assert.Equal(0, Count("MagicMissile(Clone)"));
 	}
 
 	[Fact]
 	public void HealIsCappedAndHasteAndSlowWearOffWithoutRestacking()
 	{
-		MovementTest wizard = Spawn(6, 10, 2, 3, 4);
+		MovementTest wizard = Spawn(6, 10, 10, 3, 4);
 		NavMeshAgent agent = wizard.GetComponent<NavMeshAgent>();
 		wizard.health = 85;
 		Cast(2, Ground);
@@ -220,12 +230,14 @@ public class BattleTests
 		Assert.Equal(10, agent.speed);
 		Program.Run("wait 5.1");
 		Assert.Equal(5, agent.speed);
+		Cast(4, Ground);
+		Program.Run("wait 3.5");
 		wizard.SendMessage("SlowDown", 5);
-		Program.Run("wait 1.5");
+		Program.Run("wait 1.6");
 		wizard.SendMessage("SlowDown", 5);
 		Assert.Equal(1, Count("IceBlock(Clone)"));
 		Assert.Equal(0, agent.speed);
-		Program.Run("wait 1.6");
+		Program.Run("wait 1.5");
 		Assert.Equal(0, Count("IceBlock(Clone)"));
 		Assert.Equal(5, agent.speed);
 	}

@@ -15,7 +15,7 @@ public class TableTests
 		return GameObject.Find("Desk").GetComponent<WizardsDesk>();
 	}
 
-	static bool Shown(string name) => GameObject.Find(name).activeInHierarchy;
+	static bool Shown(string name) => Engine.Objects.First(o => o.name == name).activeInHierarchy;
 
 	static GameObject[] TokensAt(string name) => GameObject.FindGameObjectsWithTag("Component")
 		.Where(t => Vector3.Distance(t.transform.position, GameObject.Find(name).transform.position) < 0.1f).ToArray();
@@ -114,6 +114,9 @@ public class TableTests
 		Assert.False(Shown("Send"));
 		Craft(14, 7, 9);
 		Assert.True(Shown("Send"));
+		foreach (int pot in new[] { 14, 3, 15 })
+			Program.Run("drag Pot" + pot + " calderon");
+		Assert.False(Shown("Craft"));
 		Assert.Equal(new byte[] { 2, 3, 4, 5, 6, 0 }, desk.spell);
 	}
 
