@@ -77,12 +77,11 @@ public class Golem : MonoBehaviour {
                 // Stopping in place while firing; the next frame resets the destination to the
                 // target again.
                 agent.destination = transform.position; 
-                Rigidbody rocketInstance = new Rigidbody();
-                rocketInstance = Network.Instantiate(fireball, hand.transform.position, transform.rotation, 0) as Rigidbody;
+                Rigidbody fireballInstance = Network.Instantiate(fireball, hand.transform.position, transform.rotation, 0) as Rigidbody;
                 cantFire = true;
                 // Force of 50 along the projectile's forward, which matches the golem's rotation
                 // at spawn.
-                rocketInstance.AddForce(rocketInstance.transform.forward * 50);
+                fireballInstance.AddForce(fireballInstance.transform.forward * 50);
             }
         }
         

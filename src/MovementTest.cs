@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class MovementTest : MonoBehaviour {
     private NavMeshAgent agent;
-    GameObject target;
+    GameObject clickMarker;
     public Rect boundary;
     public int health;
     public Transform camHolder;
@@ -234,14 +234,14 @@ public class MovementTest : MonoBehaviour {
                 {
                     transform.LookAt(new Vector3(hit.point.x, transform.position.y, hit.point.z));
                     agent.destination = hit.point;
-                    if (target != null)
+                    if (clickMarker != null)
                     {
-                        Destroy(target);
+                        Destroy(clickMarker);
                     }
                     // The marker at the click point lives 0.5 seconds; the earlier marker is
                     // destroyed first in case it still exists.
-                    target = Instantiate(pointDis, hit.point, Quaternion.identity) as GameObject;
-                    Destroy(target, .5f);
+                    clickMarker = Instantiate(pointDis, hit.point, Quaternion.identity) as GameObject;
+                    Destroy(clickMarker, .5f);
                 }
             }
             if (Input.GetButtonDown("Fire1") && !silenced && casting)//for casting spells, learn form of spell, then call what it does, then allow player to aim spell, cast when fire1 pressed
@@ -256,7 +256,7 @@ public class MovementTest : MonoBehaviour {
                         {
                             Cancel();
                             transform.LookAt(new Vector3(hit.point.x, transform.position.y, hit.point.z));
-                            Rigidbody spellInstance = new Rigidbody();
+                            Rigidbody spellInstance = null;
                             // The fireball is never marked used; it is limited only by the
                             // 1-second fireCooldown. While the cooldown runs it stays armed and
                             // the click does nothing.
@@ -325,11 +325,11 @@ public class MovementTest : MonoBehaviour {
                         if (spells[currentSpell - 1] == false)
                         {
                             Cancel();
-                            GameObject deco = Network.Instantiate(decoy, backLeft.position, transform.rotation, 0) as GameObject;
+                            GameObject decoyInstance = Network.Instantiate(decoy, backLeft.position, transform.rotation, 0) as GameObject;
                             // Tagged Mine so the decoys can be selected and moved by this player.
-                            deco.tag = "Mine";
-                            deco = Network.Instantiate(decoy, backRight.position, transform.rotation, 0) as GameObject;
-                            deco.tag = "Mine";
+                            decoyInstance.tag = "Mine";
+                            decoyInstance = Network.Instantiate(decoy, backRight.position, transform.rotation, 0) as GameObject;
+                            decoyInstance.tag = "Mine";
                             spells[currentSpell - 1] = true;
                         }
                     }
@@ -389,8 +389,8 @@ public class MovementTest : MonoBehaviour {
                         if (spells[currentSpell - 1] == false)
                         {
                             Cancel();
-                            GameObject golemin = Network.Instantiate(golem, backLeft.position, transform.rotation, 0) as GameObject;
-                            golemin.tag = "Mine";
+                            GameObject golemInstance = Network.Instantiate(golem, backLeft.position, transform.rotation, 0) as GameObject;
+                            golemInstance.tag = "Mine";
                             spells[currentSpell - 1] = true;
                         }
                     }
