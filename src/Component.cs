@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class Component : MonoBehaviour {
 	WizardsDesk desk;
-	Vector3 pot;
+	Vector3 cauldron;
 	GameObject persPot;
 	int ComponentNo;
 	bool inCircle;
@@ -14,7 +14,7 @@ public class Component : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		desk = GameObject.Find("Desk").GetComponent<WizardsDesk>();
-		pot = GameObject.Find("calderon").transform.position;
+		cauldron = GameObject.Find("calderon").transform.position;
 	}
 
 	public void Dropped(){
@@ -22,10 +22,10 @@ public class Component : MonoBehaviour {
 		{
 		// Square test, not a circle: within capRad of the cauldron on x and y, so the box is six
 		// units wide.
-		if(transform.position.x < pot.x + capRad){
-			if(transform.position.x > pot.x - capRad){
-				if(transform.position.y < pot.y + capRad){
-					if(transform.position.y > pot.y - capRad){
+		if(transform.position.x < cauldron.x + capRad){
+			if(transform.position.x > cauldron.x - capRad){
+				if(transform.position.y < cauldron.y + capRad){
+					if(transform.position.y > cauldron.y - capRad){
 						persPot.BroadcastMessage("replaceStock");
 						desk.AddComponent(ComponentNo);
 						inCircle = true;
@@ -39,10 +39,10 @@ public class Component : MonoBehaviour {
 			}
 		}
 		else
-			if(!((transform.position.x < pot.x + capRad) && 
-			   (transform.position.x > pot.x - capRad) &&
-			   (transform.position.y < pot.y + capRad) &&
-			   (transform.position.y > pot.y - capRad)
+			if(!((transform.position.x < cauldron.x + capRad) && 
+			   (transform.position.x > cauldron.x - capRad) &&
+			   (transform.position.y < cauldron.y + capRad) &&
+			   (transform.position.y > cauldron.y - capRad)
 			   ))
 			{
 				// Dragged back out of the cauldron: the pot takes its stock back and this token
@@ -53,10 +53,10 @@ public class Component : MonoBehaviour {
 	}
 	
 	public void Remove(){
-		if(transform.position.x < pot.x + capRad){
-			if(transform.position.x > pot.x - capRad){
-				if(transform.position.y < pot.y + capRad){
-					if(transform.position.y > pot.y - capRad){
+		if(transform.position.x < cauldron.x + capRad){
+			if(transform.position.x > cauldron.x - capRad){
+				if(transform.position.y < cauldron.y + capRad){
+					if(transform.position.y > cauldron.y - capRad){
 						persPot.BroadcastMessage("Stock");
 						Destroy(this.gameObject);
 					}

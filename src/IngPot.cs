@@ -28,8 +28,8 @@ public class IngPot : MonoBehaviour {
 		if(stock > 0)
 		{
 			// The new token is told its pot through setPersPot before anyone can drop it.
-			GameObject frank = Instantiate(IngPrefab, transform.position, transform.rotation) as GameObject;
-			frank.gameObject.BroadcastMessage("setPersPot", this.gameObject);
+			GameObject token = Instantiate(IngPrefab, transform.position, transform.rotation) as GameObject;
+			token.BroadcastMessage("setPersPot", this.gameObject);
 				stock -=1;
 		}
 	}

@@ -187,10 +187,10 @@ public class WizardsDesk : MonoBehaviour {
 		// Spell numbers run 2..11 and map to spellimg 0..9.
 		spellslot[currentSpell].GetComponent<Image>().sprite = spellimg[spell[currentSpell]-2];
 		// Clear removes only tokens in the cauldron, so tokens at their pots stay.
-		GameObject[] temp = GameObject.FindGameObjectsWithTag("Component");
-		for(int i = 0; i < temp.Length; i ++)
+		GameObject[] tokens = GameObject.FindGameObjectsWithTag("Component");
+		for(int i = 0; i < tokens.Length; i ++)
 		{
-			temp[i].BroadcastMessage("Clear");
+			tokens[i].BroadcastMessage("Clear");
 		}
 		for (int i = 0; i < ActiveIngredients.Length; i++)
 		{
