@@ -6,7 +6,7 @@ public class GameNetworker : MonoBehaviour {
     /// <summary>
     /// Only waits one second and does nothing else.
     /// </summary>
-    public IEnumerator thing()
+    public IEnumerator WaitOneSecond()
 	{
 		yield return new WaitForSeconds(1.0f);
 	}

@@ -20,9 +20,9 @@ public class Networker : MonoBehaviour {
         hostIP = Network.player.ipAddress;
         texty.text = hostIP;
 	}
-    public void updateIP(string sting)
+    public void updateIP(string newIP)
     {
-        hostIP = sting;
+        hostIP = newIP;
     }
     public void SpawnWizardLocal(int i)
     {

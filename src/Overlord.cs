@@ -60,7 +60,7 @@ public class Overlord : MonoBehaviour {
 	/// Empty, so spell lists sent by the table change nothing here.
 	/// </summary>
 	[RPC]
-	void Spells(byte[] spellz)
+	void Spells(byte[] spells)
 	{
 	}
 	

@@ -14,9 +14,9 @@ public class Selecter : MonoBehaviour {
     public GUISkin skin;
     private int counter = 0;
 
-    public void Pause(bool whatDo)
+    public void Pause(bool pause)
     {
-        paused = whatDo;
+        paused = pause;
     }
 	// Update is called once per frame
 	void Update () {

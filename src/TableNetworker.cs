@@ -51,7 +51,7 @@ public class TableNetworker : MonoBehaviour {
 	}
 	
 	[RPC]
-	public void Spells(byte[] bit)
+	public void Spells(byte[] spells)
 	{
 	}
 }

@@ -12,8 +12,7 @@ public class UI : MonoBehaviour {
 	}
     public void SetHealth(int healthIn)
     {
-        // Concatenating with an empty string turns the int into text.
-        health.text = string.Empty + healthIn;
+        health.text = healthIn.ToString();
     }
 	// Update is called once per frame
 	void Update () {
